@@ -38,7 +38,7 @@ public class CreatureTests : SceneTest {
         Assert.True(camera.parent == null);
         Assert.True(camera.gameObject.GetComponent<BoxCollider>().enabled);
         Assert.False(camera.gameObject.rigidbody.isKinematic);
-        Assert.Equal(1, GUI.color.a);
+        Assert.Equal(new Color(0, 0, 0, 1), GUI.color);
         Assert.InRange(Vector3.Angle(camera.forward, head.position - camera.position), 85, 95);
     }
 

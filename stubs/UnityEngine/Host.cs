@@ -17,6 +17,7 @@ namespace UnityEngine
         internal static readonly Dictionary<string, GameObject> resources = new Dictionary<string, GameObject>();
         private static readonly Dictionary<Tuple<Type, string>, MethodInfo> _methods = new Dictionary<Tuple<Type, string>, MethodInfo>();
         private static HashSet<Tuple<CharacterController, BoxCollider>> _contacts = new HashSet<Tuple<CharacterController, BoxCollider>>();
+        private static readonly HashSet<MonoBehaviour> _started = new HashSet<MonoBehaviour>();
         private static HashSet<KeyCode> _pressed = new HashSet<KeyCode>();
         private static double _now;
         private static int _frameCount;
@@ -40,6 +41,7 @@ namespace UnityEngine
             scene.Clear();
             pendingDestroy.Clear();
             routines.Clear();
+            _started.Clear();
             resources.Clear();
             _contacts.Clear();
             _pressed.Clear();
@@ -72,11 +74,8 @@ namespace UnityEngine
             Time.deltaTime = deltaTime;
             Input.down = _pressed;
             _pressed = new HashSet<KeyCode>();
-            foreach (MonoBehaviour behaviour in Behaviours().Where(b => b.enabled && !b.started))
-            {
-                behaviour.started = true;
+            foreach (MonoBehaviour behaviour in Behaviours().Where(b => b.enabled && _started.Add(b)))
                 Send(behaviour, "Start");
-            }
             Triggers();
             SendAll("FixedUpdate");
             SendAll("Update");
@@ -219,7 +218,10 @@ namespace UnityEngine
                 parent.children.Remove(gameObject.transform);
             gameObject.destroyed = true;
             foreach (Component component in gameObject.components)
+            {
                 component.destroyed = true;
+                _started.Remove(component as MonoBehaviour);
+            }
             scene.Remove(gameObject);
         }
     }

@@ -102,8 +102,6 @@ namespace UnityEngine
     /// <summary>A script. The host sends it messages by name: Awake, Start, FixedUpdate, Update, OnGUI, OnTriggerEnter.</summary>
     public class MonoBehaviour : Behaviour
     {
-        internal bool started;
-
         /// <summary>Runs the routine at once up to its first yield.</summary>
         public void StartCoroutine(IEnumerator routine) { Host.StartRoutine(this, routine, null); }
 
