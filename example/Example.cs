@@ -140,6 +140,8 @@ public static class Example {
             if (trigger.GetComponent<TriggerManager>().IsActive && (way.magnitude == 0 || toTrigger.magnitude < way.magnitude))
                 way = toTrigger;
         }
+        if (way.magnitude == 0)
+            return;
         player.transform.rotation = Quaternion.LookRotation(way);
         player.GetComponent<CharacterController>().SimpleMove(way.normalized * WalkSpeed);
     }
