@@ -15,7 +15,6 @@ namespace UnityEngine
 
         public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
         public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
-        public static Vector3 up { get { return new Vector3(0, 1, 0); } }
         public float magnitude { get { return Numerics.Length(); } }
         public Vector3 normalized { get { return magnitude > 1e-5f ? this / magnitude : zero; } }
 
