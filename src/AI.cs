@@ -568,7 +568,8 @@ public class AI : MonoBehaviour
 		|| (Vector3.Angle(Vector3.forward,x.transform.position-patrolPoint1.position)>88 && Vector3.Angle(Vector3.forward,x.transform.position-patrolPoint1.position)<92)
 		|| (Vector3.Angle(Vector3.forward,x.transform.position-patrolPoint1.position)>178 && Vector3.Angle(Vector3.forward,x.transform.position-patrolPoint1.position)<182)
 		|| (Vector3.Angle(Vector3.forward,x.transform.position-patrolPoint1.position)>268 && Vector3.Angle(Vector3.forward,x.transform.position-patrolPoint1.position)<272)));
-		patrolPoint2 = sameDir[Random.Range(0,sameDir.Count)].transform;
+		if (sameDir.Count > 0)
+			patrolPoint2 = sameDir[Random.Range(0,sameDir.Count)].transform;
 		// Chosen uniformly from the remaining eligible centres.
 		patrolPoint2 = centerPoints[Random.Range(0,centerPoints.Count)].transform;
 		gameObject.name = "CreaturePatroling";

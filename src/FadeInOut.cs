@@ -22,7 +22,7 @@ public class FadeInOut : MonoBehaviour {
     }
 
     void OnGUI() {
-        if (!_fadingOut)
+        if (!_fadingOut || Event.current.type != EventType.Repaint)
             return;
         _alpha = Mathf.Clamp(_alpha + _fadeSpeed * Time.deltaTime, 0f, 1f);
         GUI.color = new Color(0, 0, 0, _alpha);

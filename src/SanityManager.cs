@@ -73,8 +73,10 @@ public class SanityManager : MonoBehaviour {
 	}
 
 	void OnGUI () {
-	    // OnGUI can run several times per frame, once per GUI event, and each call adds
-	    // Time.deltaTime. This also runs before the player check.
+	    // OnGUI runs once per GUI event, so the values advance on Repaint alone, once a frame.
+	    // The sanity value grows before the player check.
+	    if (Event.current.type != EventType.Repaint)
+	        return;
 	    _sanityValue += Time.deltaTime;
         if (_player == null) {
             // Gotta get out of here (sucess/fail. either way, quit)
@@ -213,9 +215,14 @@ public class SanityManager : MonoBehaviour {
 
     /// <summary>Called when something goes terrible wrong and the sanity level should be decreased.</summary>
     public void Faint(){
+        if (_sanityLevel == SanityLevel.Sane)
+            return;
         // Resets the value to the Scared threshold, so the next scare counts up from 150.
+        _minCameraFov = 70;
+        _maxCameraFov = 100;
         _sanityLevel = SanityLevel.Scared;
         _sanityValue = (int)SanityLevel.Scared;
+        AudioManager.Instance.ChangeAmbientSound(SanityLevel.Scared);
     }
 
     /// <summary>Enum that represents objectives and their impact in the sanity level.</summary>

@@ -76,6 +76,17 @@ public class CreatureTests : SceneTest {
     }
 
     [Fact]
+    public void PatrolStartsWhenNoOtherCentreIsLinedUpWithPointOne() {
+        Place("straight", new Vector3(5, 0, 10));
+        Creature.state = AI.CreatureState.HallMidAlert;
+        PlayerAhead(-20);
+        Run(5.1f);
+        Assert.Equal(AI.CreatureState.PatrolPoint1, Creature.state);
+        Assert.Equal("straight", Creature.patrolPoint1.parent.gameObject.name);
+        Assert.Equal("entrance", Creature.patrolPoint2.parent.gameObject.name);
+    }
+
+    [Fact]
     public void ChaseScaresTheFacingPlayerAndDespawnsFarAway() {
         PlayerController player = Player.GetComponent<PlayerController>();
         player.onSafeZone = true;

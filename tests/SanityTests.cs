@@ -123,7 +123,10 @@ public class SanityTests : SceneTest {
         Assert.True(GUI.color.a < 0.1f);
 
         Scare(ScareType.Strong);
-        Run(4);
+        // 24 degrees a second, however many GUI events a frame has.
+        Run(0.5f);
+        Assert.Equal(72, Camera.main.fov, 1);
+        Run(3.5f);
         Assert.Equal(90, Camera.main.fov);
         Assert.Equal(1, GUI.color.a);
         // A new scare gives a fresh 8 s.

@@ -89,6 +89,15 @@ namespace UnityEngine
         public static void DrawTexture(Rect position, Texture image) { }
     }
 
+    public enum EventType { Layout, Repaint }
+
+    /// <summary>The GUI event that OnGUI is called for.</summary>
+    public sealed class Event
+    {
+        public static Event current;
+        public EventType type;
+    }
+
     public sealed class Light : Behaviour { }
 
     public sealed class Rigidbody : Component

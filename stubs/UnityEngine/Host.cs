@@ -65,7 +65,7 @@ namespace UnityEngine
         /// <summary>The key reads as pressed down in the next frame.</summary>
         public static void PressKey(KeyCode key) { _pressed.Add(key); }
 
-        /// <summary>Runs one frame: Start, triggers, FixedUpdate, Update, coroutines, OnGUI, then the destroys due.</summary>
+        /// <summary>Runs one frame: Start, triggers, FixedUpdate, Update, coroutines, OnGUI for Layout and Repaint, then the destroys due.</summary>
         public static void Frame(float deltaTime)
         {
             _frameCount++;
@@ -87,7 +87,11 @@ namespace UnityEngine
                     Advance(routine);
             }
             routines.RemoveAll(r => r.stopped);
-            SendAll("OnGUI");
+            foreach (EventType type in new[] { EventType.Layout, EventType.Repaint })
+            {
+                Event.current = new Event { type = type };
+                SendAll("OnGUI");
+            }
             foreach (GameObject gameObject in pendingDestroy.ToList())
                 Remove(gameObject);
             pendingDestroy.Clear();
