@@ -217,9 +217,9 @@ public class SanityManager : MonoBehaviour {
     public void Faint(){
         if (_sanityLevel == SanityLevel.Sane)
             return;
-        // Resets the value to the Scared threshold, so the next scare counts up from 150.
         _minCameraFov = 70;
         _maxCameraFov = 100;
+        // Resets the value to the Scared threshold, so the next scare counts up from 150.
         _sanityLevel = SanityLevel.Scared;
         _sanityValue = (int)SanityLevel.Scared;
         AudioManager.Instance.ChangeAmbientSound(SanityLevel.Scared);
