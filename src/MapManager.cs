@@ -146,7 +146,7 @@ public class MapManager : MonoBehaviour {
 
         //Generic spawning here
         GameObject bloco = Resources.Load("entrance") as GameObject;
-		GameObject Instance = Instantiate(bloco, Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject entrance = Instantiate(bloco, Vector3.zero, Quaternion.identity) as GameObject;
 
         // Init constant variables
 		_gameInitTime = Time.time;
@@ -170,9 +170,9 @@ public class MapManager : MonoBehaviour {
 		_exitRoomSpawnDelay = 10;
 		_tunnelBlockDelay = 4;
 		_tunnelBlockLastSpawn = 0;
-		Instance.name = bloco.name;
+		entrance.name = bloco.name;
         // Only the entrance trigger is activated here, so the maze starts growing from it.
-        Instance.transform.FindChild("Trigger").GetComponent<TriggerManager>().IsActive = true;
+        entrance.transform.FindChild("Trigger").GetComponent<TriggerManager>().IsActive = true;
         // The entrance counts as spawned, so another one is not offered until this one is removed
         // and 10 more blocks pass.
         _initRoomSpawned = true;
@@ -509,8 +509,8 @@ public class MapManager : MonoBehaviour {
         else
 			_waterPumpRoomSpawned = _waterPumpRoomSpawned = false;
 
-        GameObject Instance = Instantiate(Resources.Load("ScreenText")) as GameObject;
-        Instance.GetComponent<GUIText>().text = "Glowsticks picked up";
+        GameObject screenText = Instantiate(Resources.Load("ScreenText")) as GameObject;
+        screenText.GetComponent<GUIText>().text = "Glowsticks picked up";
 
         AudioManager.Instance.PlayGlowstickGrab();
         SanityManager.Instance.ObjectiveDone(SanityManager.ObjectiveType.Glowsticks);
@@ -536,9 +536,9 @@ public class MapManager : MonoBehaviour {
       _creatureStatus = CreatureMode.AggressiveOnly;
       _creatureChases = 0;
       _creatureProb = 0.2f;
-        GameObject Instance = Instantiate(Resources.Load("ScreenText")) as GameObject;
+        GameObject screenText = Instantiate(Resources.Load("ScreenText")) as GameObject;
         AudioManager.Instance.PlayKeysGrab();
-        Instance.GetComponent<GUIText>().text = "Keys picked up";
+        screenText.GetComponent<GUIText>().text = "Keys picked up";
 
         SanityManager.Instance.ObjectiveDone(SanityManager.ObjectiveType.Keys);
 

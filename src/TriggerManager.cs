@@ -29,10 +29,10 @@ public class TriggerManager : MonoBehaviour {
         foreach (Transform child in transform.parent) {
             if (child.gameObject.name != "Anchor")
                 continue;
-            GameObject bloco = MapManager.Instance.GetRandomPrefab(anchorType);
-            GameObject Instance = Instantiate(bloco, child.position, child.rotation) as GameObject;
-            Instance.name = bloco.name;
-            TriggerManager trigger = Instance.transform.FindChild("Trigger").GetComponent<TriggerManager>();
+            GameObject prefab = MapManager.Instance.GetRandomPrefab(anchorType);
+            GameObject block = Instantiate(prefab, child.position, child.rotation) as GameObject;
+            block.name = prefab.name;
+            TriggerManager trigger = block.transform.FindChild("Trigger").GetComponent<TriggerManager>();
             trigger._previousBlock = transform.parent.gameObject;
             trigger.IsActive = true;
         }
