@@ -334,9 +334,7 @@ public class MapManager : MonoBehaviour {
                 }
                 
 			    // Include randomization of tunnel blocks
-                List<GameObject> b = tunnelBlocks.Where(x => x.name == theName).ToList();
-                
-                if (b.Count > 0)
+                if (tunnelBlocks.Any(x => x.name == theName))
                     _tunnelBlockSpawned = true;
                 
                 // Single throws unless exactly one normal block has this name. Every name chosen
@@ -491,8 +489,7 @@ public class MapManager : MonoBehaviour {
                 break;
         }
         // Removing a tunnel block frees the slot and starts its 4-block delay.
-        List<GameObject> b = tunnelBlocks.Where(x => x.name == name).ToList();
-        if (b.Count > 0) {
+        if (tunnelBlocks.Any(x => x.name == name)) {
             _tunnelBlockSpawned = false;
             _tunnelBlockLastSpawn = _spawnedBlocksCount;
         }
@@ -507,7 +504,7 @@ public class MapManager : MonoBehaviour {
         if (_keysRoom == "generatorRoom")
 			_generatorRoomSpawned = false;
         else
-			_waterPumpRoomSpawned = _waterPumpRoomSpawned = false;
+			_waterPumpRoomSpawned = false;
 
         GameObject screenText = Instantiate(Resources.Load("ScreenText")) as GameObject;
         screenText.GetComponent<GUIText>().text = "Glowsticks picked up";
