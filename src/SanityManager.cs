@@ -164,13 +164,13 @@ public class SanityManager : MonoBehaviour {
         bool justChanged = false;//This is used for not having the insanity regular period of 8 seconds when 
         // the player gets the scare associated with the current insanity "zone"
 
-        if (_sanityValue >= 900 && _sanityLevel == SanityLevel.Terrified)
+        if (_sanityValue >= (int)SanityLevel.Insane && _sanityLevel == SanityLevel.Terrified)
         {
             GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerController>().StartSlowCamera();
             camera.GetComponent<CameraShake>().InsaneShake(0.2f);
             _minCameraFov = 100;
             _maxCameraFov = 130;
-            _sanityValue = 900;
+            _sanityValue = (int)SanityLevel.Insane;
             _sanityLevel = SanityLevel.Insane;
             AudioManager.Instance.ChangeAmbientSound(SanityLevel.Insane);
             justChanged = true;
