@@ -360,7 +360,6 @@ public class AI : MonoBehaviour
 				animation.CrossFade("jog",0.5f);
 			
 			transform.LookAt(new Vector3(_playerTransform.position.x, 0f, _playerTransform.position.z));
-			Vector3 forward = transform.TransformDirection(Vector3.forward);
 			
 			if (distance>_maxDistance)
 				DespawnCreature();
@@ -411,7 +410,6 @@ public class AI : MonoBehaviour
 			}
 			else if (distance>_minDistance)
 			{
-				forward = new Vector3(forward.x,-10,forward.z);
 				_controller.SimpleMove(transform.forward* _creatureSpeed);
 				// Checked every chase frame while the creature is farther than 1.3 from the
 				// player.
@@ -440,7 +438,7 @@ public class AI : MonoBehaviour
 			}
 				
 			transform.LookAt(new Vector3(_retreatPoint.position.x, 0f, _retreatPoint.position.z));
-			forward = transform.TransformDirection(Vector3.forward);
+			Vector3 forward = transform.TransformDirection(Vector3.forward);
 			
 			if (distance>_maxDistance)
 				DespawnCreature();
