@@ -390,10 +390,8 @@ public class AI : MonoBehaviour
 					// Fallback when no centre lies ahead or behind: hand the creature to the
 					// nearest centre's room and idle there. This needs at least one CenterPoint,
 					// because centers[0] is read directly.
-					Transform nearestCenter;
-					List<GameObject> centers;
-					centers = new List<GameObject>(GameObject.FindGameObjectsWithTag("CenterPoint"));
-					nearestCenter = centers[0].transform;
+					List<GameObject> centers = new List<GameObject>(GameObject.FindGameObjectsWithTag("CenterPoint"));
+					Transform nearestCenter = centers[0].transform;
 					for (int i=1; i<centers.Count; i++)
 					{
 						if (Vector3.Distance(centers[i].transform.position,transform.position)<Vector3.Distance(nearestCenter.position,transform.position))
@@ -544,8 +542,7 @@ public class AI : MonoBehaviour
 	/// </summary>
 	private void SetPatrolPoints()
 	{
-		List<GameObject> centerPoints;
-		centerPoints = new List<GameObject>(GameObject.FindGameObjectsWithTag("CenterPoint"));
+		List<GameObject> centerPoints = new List<GameObject>(GameObject.FindGameObjectsWithTag("CenterPoint"));
 		centerPoints = new List<GameObject>(centerPoints.Where(x => x.transform.parent.gameObject.name != "3wayBarred"
 								&& x.transform.parent.gameObject.name != "generatorRoom"
 								&& x.transform.parent.gameObject.name != "waterPumpRoom"
@@ -560,8 +557,7 @@ public class AI : MonoBehaviour
 		}
 		// Removing point 1 keeps point 2 from being the same centre.
 		centerPoints.Remove(patrolPoint1.gameObject);
-		List<GameObject> sameDir;
-		sameDir = new List<GameObject>(centerPoints.Where(x => 
+		List<GameObject> sameDir = new List<GameObject>(centerPoints.Where(x => 
 		(Vector3.Angle(Vector3.forward,x.transform.position-patrolPoint1.position)>-2 && Vector3.Angle(Vector3.forward,x.transform.position-patrolPoint1.position)<2)
 		|| (Vector3.Angle(Vector3.forward,x.transform.position-patrolPoint1.position)>88 && Vector3.Angle(Vector3.forward,x.transform.position-patrolPoint1.position)<92)
 		|| (Vector3.Angle(Vector3.forward,x.transform.position-patrolPoint1.position)>178 && Vector3.Angle(Vector3.forward,x.transform.position-patrolPoint1.position)<182)
